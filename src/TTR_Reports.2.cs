@@ -7,6 +7,7 @@ namespace TTR_Report
     using System.IO;
     using System.Linq;
     using System.Windows.Forms;
+    using MiniExcelLibs;
     using USB_TTR;
 
     public partial class TTR_Reports : Form
@@ -129,6 +130,36 @@ namespace TTR_Report
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Writes one .xlsx at fileName, a sheet per table, sheet k named "Report " + (offset + k + 1).
+        /// </summary>
+        private void WorkerDoWork(DataTable[] dts, string fileName, int offset)
+        {
+            Dictionary<string, object> sheets = new Dictionary<string, object>();
+            for (int k = 0; k < dts.Length; k++)
+            {
+                sheets.Add("Report " + (offset + k + 1), dts[k]);
+            }
+            MiniExcel.SaveAs(fileName, sheets, overwriteFile: true);
+        }
+
+        /// <summary>
+        /// Writes &lt;product&gt;.xlsx into folder for each product, with that product's tables.
+        /// </summary>
+        private void WorkerDoWork2(string folder, List<DataTable[]> Ldts, List<TTRCommands.report_type> distinctProductList, int offset)
+        {
+            for (int i = 0; i < distinctProductList.Count; i++)
+            {
+                this.WorkerDoWork(Ldts[i], Path.Combine(folder, distinctProductList[i].Product + ".xlsx"), offset);
+            }
+        }
+
+        private void WorkerCompleted(string folder)
+        {
+            this.pBWait.Visible = false;
+            MessageBox.Show("خروجی اکسل ذخیره شد" + Environment.NewLine + folder, "توجه", MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.RightAlign);
         }
     }
 }

@@ -227,6 +227,8 @@ namespace TTR_Report
             RefreshConnectionState();
         }
 
+        private delegate void SetLabelCallback(Label label, string text, Color color);
+
         /// <summary>
         /// Callable from Timer3's thread. Off the UI thread it calls itself again through Invoke,
         /// so the label is only written on the UI thread. Any exception, such as Invoke on a form
@@ -469,6 +471,52 @@ namespace TTR_Report
             }
         }
 
+
+        /// <summary>
+        /// Error_Response code of the last delete that WorkerDoWork_DeleteFromTo ran.
+        /// </summary>
+        Int32 DeleteFromTo_err = 0;
+
+        /// <summary>
+        /// Runs on the BackgroundWorker's thread: deletes txtRepFromDel to txtRepToDel from the
+        /// device selected by btnDeleteReport_Click.
+        /// </summary>
+        private void WorkerDoWork_DeleteFromTo(object sender, EventArgs e)
+        {
+            TTRCommands smc = new TTRCommands();
+            smc.ReadTimeOut = 50 * 1000;
+            smc.WriteTimeOut = 50 * 1000;
+            string ZenremexResponse = "";
+            smc.Delete_Report_number(device, ref ZenremexResponse, ref DeleteFromTo_err, Convert.ToInt32(txtRepFromDel.Text), Convert.ToInt32(txtRepToDel.Text));
+        }
+
+        private void Worker_DeleteFromToCompleted(object sender, EventArgs e)
+        {
+            this.groupBox1.Enabled = true;
+            this.groupBox2.Enabled = true;
+            this.groupBox3.Enabled = true;
+            this.groupBox21.Enabled = true;
+            pBWait.Visible = false;
+            Timer3.Enabled = true;
+            txtErrReportDel.Text = DeleteFromTo_err.ToString();
+
+            if (DeleteFromTo_err == Error_Response.Err_Stream_Write)
+            {
+                Msb_ErrConnection(DeleteFromTo_err);
+                return;
+            }
+            else if (DeleteFromTo_err == Error_Response.ErrNone)
+            {
+                button2_Click(sender, e);
+            }
+
+            if (DeleteFromTo_err == Error_Response.ERROR_DeviceSelected)
+            {
+                MessageBox.Show("دستگاهی انتخاب نشده است" + Environment.NewLine + " کد خطا :" + DeleteFromTo_err,
+                                "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1,
+                                MessageBoxOptions.RightAlign);
+            }
+        }
 
         private void btnDeleteAllReports_Click(object sender, EventArgs e)
         {
@@ -826,6 +874,29 @@ namespace TTR_Report
                 return;
             }
 
+        }
+
+        /// <summary>
+        /// Empties both grids and the loaded reports, which no longer match the device.
+        /// </summary>
+        private void button2_Click(object sender, EventArgs e)
+        {
+            rep = null;
+            Dgvdetail.DataSource = null;
+            DgvMaster.DataSource = null;
+        }
+
+        /// <summary>
+        /// Shows the values of the clicked master row's report in Dgvdetail.
+        /// </summary>
+        private void DgvMaster_CellClick(object sender, DataGridViewCellEventArgs e)
+        {
+            if (rep == null || e.RowIndex < 0)
+            {
+                return;
+            }
+            TTRCommands smc = new TTRCommands();
+            Dgvdetail.DataSource = smc.GetReportDataTables(new report_type[] { rep[e.RowIndex] })[0];
         }
     }
 }
