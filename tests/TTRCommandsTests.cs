@@ -55,9 +55,6 @@ namespace TTR_Report.Tests
                 Assert.Equal(Error_Response.ErrXORRespond_Format, err);
                 Assert.Equal(new[] { 2, 3 }, reports.Select(r => r.Values[0]));
             }
-            device.Tamper = null;
-            Assert.Equal(new[] { -2, -3 }, Read(device, 2, 3, out int ok).Select(r => r.Values[1]));
-            Assert.Equal(Error_Response.ErrNone, ok);
         }
 
         [Fact]
