@@ -210,8 +210,10 @@ namespace TTR_Report
                             Environment.NewLine + "در صورت بروز مجدد خطا دستگاه را خاموش و روشن کرده و برنامه را مجددا اجرا نمایید"
                             , "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1
                             , MessageBoxOptions.RightAlign);
+            Dgvdetail.DataSource = null;
             Dgvdetail.Rows.Clear();
             Dgvdetail.Refresh();
+            DgvMaster.DataSource = null;
             DgvMaster.Rows.Clear();
             DgvMaster.Refresh();
 

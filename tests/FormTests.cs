@@ -155,6 +155,8 @@ namespace TTR_Report.Tests
                 form.Press("Zenremex", new object[] { DialogResult.OK });
                 Assert.Equal("1", form.Get<TextBox>("txtErrReportCount").Text);
                 Assert.Equal(0, form.Get<DataGridView>("DgvMaster").Rows.Count);
+                // Unbound, so the old reports can't come back into the grid.
+                Assert.Null(form.Get<DataGridView>("DgvMaster").DataSource);
             });
         }
 
