@@ -272,7 +272,6 @@ namespace TTR_Report
             string err_msg = "";
             TTRCommands smc = new TTRCommands();
             smc.select_Device(USB_HID_Name, ref device, ref err_msg, ref P_id, ref V_id);
-            Timer3.Enabled = true;
             Thread.Sleep(100);// since it might be in the middle of reading
 
             Int32 err = 0;
@@ -283,6 +282,7 @@ namespace TTR_Report
 
             //Get Report count and Error_Response code 
             smc.Read_Report_count(device, ref Report_number, ref err);
+            Timer3.Enabled = true;
             Thread.Sleep(100);// since it might be in the middle of reading
 
             // The code is shown whatever it is. Only ErrNone fills txtReportCount, and codes other

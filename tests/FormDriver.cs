@@ -75,7 +75,7 @@ namespace TTR_Report.Tests
                 {
                     error = e;
                 }
-                ((System.Timers.Timer)typeof(TTR_Reports).GetField("Timer3", Private).GetValue(form)).Dispose();
+                form.Timer3().Dispose();
                 form.Dispose();
                 finished.Set();
             });
@@ -84,6 +84,14 @@ namespace TTR_Report.Tests
             {
                 ExceptionDispatchInfo.Capture(error).Throw();
             }
+        }
+
+        /// <summary>
+        /// The form's connection poll, which calls select_Device on the shared device.
+        /// </summary>
+        public static System.Timers.Timer Timer3(this TTR_Reports form)
+        {
+            return (System.Timers.Timer)typeof(TTR_Reports).GetField("Timer3", Private).GetValue(form);
         }
 
         public static T Get<T>(this Form form, string name) where T : Control

@@ -49,9 +49,14 @@ namespace TTR_Report.Tests
         {
             FormDriver.WithForm(FormDriver.Reports(6, "A", "B"), (form, device) =>
             {
+                bool polling = true;
+                device.Tamper = frame => { polling = form.Timer3().Enabled; return frame; };
                 Assert.Empty(form.Press("Zenremex", None));
                 Assert.Equal("6", form.Get<TextBox>("txtReportCount").Text);
                 Assert.Equal("0", form.Get<TextBox>("txtErrReportCount").Text);
+                // The poll stays off while the count is read, and is back on after it.
+                Assert.False(polling);
+                Assert.True(form.Timer3().Enabled);
             });
         }
 
