@@ -323,7 +323,8 @@ namespace TTR_Report
             string ZenremexResponse = "";
             SetStatus(txtErrReportDel, "");
             System.Threading.Thread.Sleep(50);
-            if (string.IsNullOrEmpty(txtRepFromDel.Text.Trim()) || string.IsNullOrEmpty(txtRepToDel.Text.Trim()))
+            if (string.IsNullOrEmpty(txtRepFromDel.Text.Trim()) || string.IsNullOrEmpty(txtRepToDel.Text.Trim())
+                 || !int.TryParse(txtRepFromDel.Text, out _) || !int.TryParse(txtRepToDel.Text, out _))
             {
                 MessageBox.Show("لطفا وروردی های خود را کنترل نمایید"
                             , "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1
@@ -416,7 +417,8 @@ namespace TTR_Report
             }
 
             if (string.IsNullOrEmpty(txtRepFromDel.Text.Trim())
-                 || string.IsNullOrEmpty(txtRepToDel.Text.Trim()))
+                 || string.IsNullOrEmpty(txtRepToDel.Text.Trim())
+                 || !int.TryParse(txtRepFromDel.Text, out _) || !int.TryParse(txtRepToDel.Text, out _))
             {
                 MessageBox.Show("لطفا وروردی های خود را کنترل نمایید" +
                                 Environment.NewLine, "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1
@@ -625,7 +627,8 @@ namespace TTR_Report
             }
 
             if (string.IsNullOrEmpty(txtRepTo.Text.Trim())
-                 || string.IsNullOrEmpty(txtRepFrom.Text.Trim()))
+                 || string.IsNullOrEmpty(txtRepFrom.Text.Trim())
+                 || !int.TryParse(txtRepTo.Text, out _) || !int.TryParse(txtRepFrom.Text, out _))
             {
                 MessageBox.Show("لطفا وروردی های خود را کنترل نمایید" +
                                 Environment.NewLine, "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1
@@ -745,7 +748,8 @@ namespace TTR_Report
             }
 
             if (string.IsNullOrEmpty(txtRepTo.Text.Trim())
-                 || string.IsNullOrEmpty(txtRepFrom.Text.Trim()))
+                 || string.IsNullOrEmpty(txtRepFrom.Text.Trim())
+                 || !int.TryParse(txtRepTo.Text, out _) || !int.TryParse(txtRepFrom.Text, out _))
             {
                 MessageBox.Show("لطفا وروردی های خود را کنترل نمایید" +
                                 Environment.NewLine, "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1

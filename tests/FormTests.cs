@@ -91,11 +91,13 @@ namespace TTR_Report.Tests
         }
 
         [Fact]
-        public void LoadReports_WithAnEmptyToOrFromAboveTo_SaysSoAndReadsNothing()
+        public void LoadReports_WithAnEmptyOrNonNumericToOrFromAboveTo_SaysSoAndReadsNothing()
         {
             FormDriver.WithForm(FormDriver.Reports(10, "A"), (form, device) =>
             {
                 form.Get<TextBox>("txtRepFrom").Text = "1";
+                Assert.StartsWith(CheckInputs, form.Press("button4", new object[] { DialogResult.OK }).Single());
+                form.Get<TextBox>("txtRepTo").Text = "x";
                 Assert.StartsWith(CheckInputs, form.Press("button4", new object[] { DialogResult.OK }).Single());
                 form.Get<TextBox>("txtRepFrom").Text = "5";
                 form.Get<TextBox>("txtRepTo").Text = "4";
@@ -124,8 +126,10 @@ namespace TTR_Report.Tests
             FormDriver.WithForm(FormDriver.Reports(10, "A"), (form, device) =>
             {
                 Load(form, "1", "10");
-                form.Get<TextBox>("txtRepFromDel").Text = "3";
+                form.Get<TextBox>("txtRepFromDel").Text = "x";
                 form.Get<TextBox>("txtRepToDel").Text = "5";
+                Assert.StartsWith(CheckInputs, form.Press("btnDeleteReport", new object[] { DialogResult.OK }).Single());
+                form.Get<TextBox>("txtRepFromDel").Text = "3";
                 form.Press("btnDeleteReport", new object[] { DialogResult.No });
                 Assert.Equal(10, device.Reports.Count);
 
