@@ -679,6 +679,7 @@ namespace TTR_Report
             }
             else if (err == Error_Response.ERROR_DeviceSelected)
             {
+                Timer3.Enabled = true;
                 MessageBox.Show("دستگاهی انتخاب نشده است" + Environment.NewLine + " کد خطا :" + err,
                                     "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1,
                                     MessageBoxOptions.RightAlign);
@@ -868,6 +869,7 @@ namespace TTR_Report
             }
             else if (err == Error_Response.ERROR_DeviceSelected)
             {
+                Timer3.Enabled = true;
                 MessageBox.Show("دستگاهی انتخاب نشده است" + Environment.NewLine + " کد خطا :" + err,
                                     "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1,
                                     MessageBoxOptions.RightAlign);
