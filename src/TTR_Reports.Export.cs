@@ -26,8 +26,7 @@ namespace TTR_Report
                 return;
             }
             TTRCommands ttrCommands = new TTRCommands();
-            DataTable[] dataTableArray = new DataTable[this.rep.Length];
-            dataTableArray = ttrCommands.GetReportDataTables(this.rep);
+            DataTable[] dataTableArray = ttrCommands.GetReportDataTables(this.rep);
             if (this.DgvMaster.SelectedRows.Count < 1)
             {
                 // The warning is right-aligned for the right-to-left text.
@@ -36,23 +35,18 @@ namespace TTR_Report
             else
             {
                 DataTable[] Selected_dts = new DataTable[this.DgvMaster.SelectedRows.Count];
-                int num = 0;
+                int k = 0;
                 // SelectedRows follows click order, so rows are sorted by grid index. Tables are
                 // then exported in grid order, and the first entry is the lowest selected row.
-                List<DataGridViewRow> list = this.DgvMaster.SelectedRows.Cast<DataGridViewRow>().Where<DataGridViewRow>(delegate (DataGridViewRow row) {
-                    return !row.IsNewRow;
-                }).OrderBy<DataGridViewRow, int>(delegate (DataGridViewRow row) {
-                    return row.Index;
-                }).ToList<DataGridViewRow>();
+                List<DataGridViewRow> list = this.DgvMaster.SelectedRows.Cast<DataGridViewRow>().Where(row => !row.IsNewRow).OrderBy(row => row.Index).ToList();
                 // This is the lowest selected grid index, handed on to the export.
-                int index2 = list[0].Index;
+                int firstIndex = list[0].Index;
                 foreach (DataGridViewRow row in list)
                 {
-                    int index = row.Index;
                     // Grid row i is expected to match rep[i] and the data table at the same
                     // position.
-                    Selected_dts[num] = dataTableArray[index];
-                    num++;
+                    Selected_dts[k] = dataTableArray[row.Index];
+                    k++;
                 }
                 this.saveFileDialog1.FileName = "TTR_Report_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xlsx";
                 this.saveFileDialog1.Filter = "Excel files (*.xlsx)|*.xlsx";
@@ -61,7 +55,7 @@ namespace TTR_Report
                     this.pBWait.Visible = true;
                     BackgroundWorker worker = new BackgroundWorker();
                     worker.DoWork += delegate (object obj, DoWorkEventArgs n) {
-                        this.WorkerDoWork(Selected_dts, this.saveFileDialog1.FileName, index2);
+                        this.WorkerDoWork(Selected_dts, this.saveFileDialog1.FileName, firstIndex);
                     };
                     worker.RunWorkerCompleted += delegate (object obj, RunWorkerCompletedEventArgs n) {
                         // RunWorkerCompleted is raised on the thread that started the worker, so
@@ -80,7 +74,6 @@ namespace TTR_Report
             {
                 if (this.rep.Length >= 1)
                 {
-                    List<DataTable[]> Ldts = new List<DataTable[]>();
                     TTRCommands ttrcmd = new TTRCommands();
                     if (this.DgvMaster.SelectedRows.Count < 1)
                     {
@@ -90,21 +83,18 @@ namespace TTR_Report
                     {
                         List<DataGridViewRow> list = (from DataGridViewRow row in this.DgvMaster.SelectedRows
                                                       where !row.IsNewRow
-                                                      select row into row
                                                       orderby row.Index
-                                                      select row).ToList<DataGridViewRow>();
+                                                      select row).ToList();
                         TTRCommands.report_type[] Selected_reps = new TTRCommands.report_type[list.Count];
-                        int num2 = list[0].Index;
-                        int num = 0;
+                        int k = 0;
                         foreach (DataGridViewRow item in list)
                         {
-                            int index = item.Index;
-                            Selected_reps[num] = this.rep[index];
-                            num++;
+                            Selected_reps[k] = this.rep[item.Index];
+                            k++;
                         }
                         // Starts as null and is passed by ref so GetReportDataTables2 can fill it.
                         List<TTRCommands.report_type> distinctProductList = null;
-                        Ldts = ttrcmd.GetReportDataTables2(Selected_reps, ref distinctProductList);
+                        List<DataTable[]> Ldts = ttrcmd.GetReportDataTables2(Selected_reps, ref distinctProductList);
                         if (this.folderBrowserDialog1.ShowDialog() == DialogResult.OK)
                         {
                             this.pBWait.Visible = true;
