@@ -48,10 +48,10 @@ namespace USB_TTR
         }
 
         /// <summary>
-        /// Finds the HID device whose product name is name. Found: device, P_id, V_id and err
-        /// (its product name) are set. Not found: device is null.
+        /// Finds the HID device whose product name is name. Found: device, P_id, V_id and
+        /// device_name (its product name) are set. Not found: device is null.
         /// </summary>
-        public void select_Device(string name, ref HidDevice device, ref string err, ref int P_id, ref int V_id)
+        public void select_Device(string name, ref HidDevice device, ref string device_name, ref int P_id, ref int V_id)
         {
             device = null;
             foreach (HidDevice hid in DeviceList.Local.GetHidDevices())
@@ -71,18 +71,18 @@ namespace USB_TTR
                     device = hid;
                     P_id = hid.ProductID;
                     V_id = hid.VendorID;
-                    err = product;
+                    device_name = product;
                     return;
                 }
             }
         }
 
-        public void Read_Report_count(HidDevice device, ref int Report_number, ref int err)
+        public void Read_Report_count(HidDevice device, ref int report_num, ref int err)
         {
             List<byte[]> answers = Transfer(device, Request(CmdCount, 0, 0), 1, ref err);
             if (answers != null)
             {
-                Report_number = Number(answers[0], 2);
+                report_num = Number(answers[0], 2);
             }
         }
 

@@ -147,14 +147,14 @@ namespace TTR_Report
                 return;
             }
 
-            string Checksum_Err = "";
+            string device_name = "";
             TTRCommands smc = new TTRCommands();
-            smc.select_Device(USB_HID_Name, ref device, ref Checksum_Err, ref P_id, ref V_id);
+            smc.select_Device(USB_HID_Name, ref device, ref device_name, ref P_id, ref V_id);
 
             //در صورت اتصال نام دستگاه برگشت داده خواهد شد
-            if (Checksum_Err == USB_HID_Name)
+            if (device_name == USB_HID_Name)
             {
-                SetLabel(lblConnectionState, "Connected to " + Checksum_Err, Color.Green);
+                SetLabel(lblConnectionState, "Connected to " + device_name, Color.Green);
                 return;
             }
 
@@ -269,19 +269,19 @@ namespace TTR_Report
             Timer3.Enabled = false;
             Thread.Sleep(100);// since it might be in the middle of reading
 
-            string err_msg = "";
+            string device_name = "";
             TTRCommands smc = new TTRCommands();
-            smc.select_Device(USB_HID_Name, ref device, ref err_msg, ref P_id, ref V_id);
+            smc.select_Device(USB_HID_Name, ref device, ref device_name, ref P_id, ref V_id);
             Thread.Sleep(100);// since it might be in the middle of reading
 
             Int32 err = 0;
-            int Report_number = 0;
+            int report_num = 0;
             SetStatus(txtReportCount, "");
             SetStatus(txtErrReportCount, "");
             System.Threading.Thread.Sleep(50);
 
             //Get Report count and Error_Response code 
-            smc.Read_Report_count(device, ref Report_number, ref err);
+            smc.Read_Report_count(device, ref report_num, ref err);
             Timer3.Enabled = true;
             Thread.Sleep(100);// since it might be in the middle of reading
 
@@ -295,7 +295,7 @@ namespace TTR_Report
             }
             else if (err == Error_Response.ErrNone)
             {
-                SetStatus(txtReportCount, Report_number.ToString());
+                SetStatus(txtReportCount, report_num.ToString());
             }
 
             if (err == Error_Response.ERROR_DeviceSelected)
@@ -315,9 +315,9 @@ namespace TTR_Report
         {
             Timer3.Enabled = false;
 
-            string err_msg = "";
+            string device_name = "";
             TTRCommands smc = new TTRCommands();
-            smc.select_Device(USB_HID_Name, ref device, ref err_msg, ref P_id, ref V_id);
+            smc.select_Device(USB_HID_Name, ref device, ref device_name, ref P_id, ref V_id);
 
             Int32 err = 0;
             string ZenremexResponse = "";
@@ -374,13 +374,13 @@ namespace TTR_Report
         private void btnDeleteReport_Click(object sender, EventArgs e)
         {
             Timer3.Enabled = false;
-            string err_msg = "";
+            string device_name = "";
             TTRCommands smc = new TTRCommands();
             // Both timeouts are set to 50 * 1000 = 50000 on this TTRCommands instance only. The
             // instance made in RefreshConnectionState keeps its own values.
             smc.ReadTimeOut = 50 * 1000;
             smc.WriteTimeOut = 50 * 1000;
-            smc.select_Device(USB_HID_Name, ref device, ref err_msg, ref P_id, ref V_id);
+            smc.select_Device(USB_HID_Name, ref device, ref device_name, ref P_id, ref V_id);
 
             Int32 err = 0;
             SetStatus(txtErrReport, "");
@@ -534,9 +534,9 @@ namespace TTR_Report
 
             Timer3.Enabled = false;
 
-            string err_msg = "";
+            string device_name = "";
             TTRCommands smc = new TTRCommands();
-            smc.select_Device(USB_HID_Name, ref device, ref err_msg, ref P_id, ref V_id);
+            smc.select_Device(USB_HID_Name, ref device, ref device_name, ref P_id, ref V_id);
 
             Int32 err = 0;
             string ZenremexResponse = "";
@@ -585,11 +585,11 @@ namespace TTR_Report
         {
             Timer3.Enabled = false;
 
-            string err_msg = "";
+            string device_name = "";
             TTRCommands smc = new TTRCommands();
             smc.WriteTimeOut = 50 * 1000;
             smc.ReadTimeOut = 50 * 1000;
-            smc.select_Device(USB_HID_Name, ref device, ref err_msg, ref P_id, ref V_id);
+            smc.select_Device(USB_HID_Name, ref device, ref device_name, ref P_id, ref V_id);
 
             Int32 err = 0;
             SetStatus(txtErrReport, "");
@@ -703,11 +703,11 @@ namespace TTR_Report
         {
             Timer3.Enabled = false;
 
-            string err_msg = "";
+            string device_name = "";
             TTRCommands smc = new TTRCommands();
             smc.WriteTimeOut = 50 * 1000;
             smc.ReadTimeOut = 50 * 1000;
-            smc.select_Device(USB_HID_Name, ref device, ref err_msg, ref P_id, ref V_id);
+            smc.select_Device(USB_HID_Name, ref device, ref device_name, ref P_id, ref V_id);
 
             Int32 err = 0;
             SetStatus(txtErrReport, "");
@@ -783,22 +783,22 @@ namespace TTR_Report
 
             int report_count = to_report - from_report + 1;
             // Number of reports asked for per Read_Report_number call.
-            int accumulq_report = 200;
+            int batch_size = 200;
 
-            // Split the range into batches of accumulq_report and round the batch count up. For
+            // Split the range into batches of batch_size and round the batch count up. For
             // reports 1 to 450: report_count is 450, 450 / 200 gives 2 full batches with remainder
             // 50, so iteration becomes 3.
-            int ReminderReport = report_count % accumulq_report;
-            int iteration = report_count / accumulq_report;
-            iteration = ReminderReport != 0 ? iteration + 1 : iteration;
+            int remainder = report_count % batch_size;
+            int iteration = report_count / batch_size;
+            iteration = remainder != 0 ? iteration + 1 : iteration;
             for (int i = 0; i < iteration; i++)
             {
-                int start_rep = from_report + i * accumulq_report;
+                int start_rep = from_report + i * batch_size;
                 // Every batch but the last spans exactly 200 reports. The last always ends at
                 // to_report, so a short remainder is still covered. For 1 to 450 the requests are
                 // 1-200, 201-400 and 401-450. For 1 to 400 the remainder is 0, so the last batch
                 // is a full 201-400.
-                int end_rep = iteration != i + 1 ? start_rep + accumulq_report - 1 : to_report;
+                int end_rep = iteration != i + 1 ? start_rep + batch_size - 1 : to_report;
                 report_type[] Report_data = null;
                 smc.Read_Report_number(device, ref err, start_rep, end_rep, ref Report_data);
                 // ErrXORRespond_Format is accepted like ErrNone, so that batch's reports are kept.
