@@ -634,7 +634,7 @@ namespace TTR_Report
                                 Environment.NewLine, "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1
                             , MessageBoxOptions.RightAlign);
                 Timer3.Enabled = true;
-                return; ;
+                return;
             }
             if (report_num < Convert.ToInt32(txtRepTo.Text))
             {
@@ -642,14 +642,14 @@ namespace TTR_Report
                                 Environment.NewLine + " تعداد کل گزارش ها :" + report_num, "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1
                             , MessageBoxOptions.RightAlign);
                 Timer3.Enabled = true;
-                return; ;
+                return;
             }
             if (Convert.ToInt32(txtRepFrom.Text) > Convert.ToInt32(txtRepTo.Text))
             {
                 MessageBox.Show("لطفا وروردی های خود را کنترل نمایید", "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1
                             , MessageBoxOptions.RightAlign);
                 Timer3.Enabled = true;
-                return; ;
+                return;
             }
 
             smc.Read_Report_number(device, ref err, Convert.ToInt32(txtRepFrom.Text), Convert.ToInt32(txtRepTo.Text), ref rep);
@@ -665,8 +665,7 @@ namespace TTR_Report
                     g_from_index = Convert.ToInt32(txtRepFrom.Text);
                     g_to_index = Convert.ToInt32(txtRepTo.Text);
                     if (g_from_index < 1) { g_from_index = 1; }
-                    DataTable dt = new DataTable();
-                    dt = smc.GetmasterDataTable(rep, g_from_index);
+                    DataTable dt = smc.GetmasterDataTable(rep, g_from_index);
                     DgvMaster.DataSource = dt;
                     if (DgvMaster != null)
                     {
@@ -756,7 +755,7 @@ namespace TTR_Report
                                 Environment.NewLine, "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1
                             , MessageBoxOptions.RightAlign);
                 Timer3.Enabled = true;
-                return; ;
+                return;
             }
             if (report_num < Convert.ToInt32(txtRepTo.Text))
             {
@@ -764,14 +763,14 @@ namespace TTR_Report
                                 Environment.NewLine + " تعداد کل گزارش ها :" + report_num, "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1
                             , MessageBoxOptions.RightAlign);
                 Timer3.Enabled = true;
-                return; ;
+                return;
             }
             if (Convert.ToInt32(txtRepFrom.Text) > Convert.ToInt32(txtRepTo.Text))
             {
                 MessageBox.Show("لطفا وروردی های خود را کنترل نمایید", "خطا", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1
                             , MessageBoxOptions.RightAlign);
                 Timer3.Enabled = true;
-                return; ;
+                return;
             }
 
             // from_report equal to to_report gives report_count 1 and a single batch.
@@ -855,8 +854,7 @@ namespace TTR_Report
                     // Numbering handed to GetmasterDataTable starts at 1 at the lowest, whatever
                     // was typed in txtRepFrom.
                     if (g_from_index < 1) { g_from_index = 1; }
-                    DataTable dt = new DataTable();
-                    dt = smc.GetmasterDataTable(rep, g_from_index);
+                    DataTable dt = smc.GetmasterDataTable(rep, g_from_index);
                     DgvMaster.DataSource = dt;
                     if (DgvMaster != null)
                     {
